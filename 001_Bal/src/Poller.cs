@@ -3,6 +3,7 @@ using System.Data.Entity;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Dal;
 
 namespace Bal
@@ -31,7 +32,7 @@ namespace Bal
             {
                 try
                 {
-                    ProcessMessages();
+                    ProcessMessages().Wait();
 
                     if (cancellationToken.IsCancellationRequested) return;
                     wait = TimeSpan.FromSeconds(Constants.WaitAfterSuccessInterval);
@@ -44,15 +45,17 @@ namespace Bal
         }
 
         /// <summary>
-        /// Being async void, any exception after the first await does not reach Poll's catch.
+        /// Poll waits for the returned task, so its exceptions reach Poll's catch.
         /// </summary>
-        private async void ProcessMessages()
+        private async Task ProcessMessages()
         {
             // Fetches one unprocessed row per poll; with none, nothing is written.
             var message = await _ctx.tbl_Hl7.Where(i => i.Processed == false).FirstOrDefaultAsync();
             if (message == null) return;
-            var log = new EventLog();
+            var log = new EventLog("Application") { Source = "Bal" };
             log.WriteEntry(message.XmlMessage);
+            message.Processed = true;
+            await _ctx.SaveChangesAsync();
         }
     }
 }

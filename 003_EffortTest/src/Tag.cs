@@ -1,0 +1,7 @@
+namespace Effort.Test
+{
+    public class Tag
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClassLibrary1
+{
+    public class OrderDetail
+    {
+        public int Id { get; set; }
+    }
+}
