@@ -11,6 +11,7 @@ namespace Effort.Test
     public class Test
     {
         private EffortSampleEntities _context;
+        private EffortSampleEntities _entityContext;
         private ModelRepository _effortRepository;
         private ModelRepository _entityRepository;
 
@@ -25,7 +26,7 @@ namespace Effort.Test
             _effortRepository = new ModelRepository(_context);
             // This repository uses the configured connection string, not the seeded in-memory
             // data, so its result depends on what the real database holds.
-            _entityRepository = new ModelRepository(new EffortSampleEntities());
+            _entityRepository = new ModelRepository(_entityContext = new EffortSampleEntities());
 
             var tag = new Tag
             {
@@ -65,6 +66,13 @@ namespace Effort.Test
             var results = _entityRepository.Find(tags);
 
             Assert.AreEqual(1, results.Count);
+        }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            _context.Dispose();
+            _entityContext.Dispose();
         }
     }
 }

@@ -56,5 +56,11 @@ namespace EffortTest
             // Assert
             Assert.AreEqual("Felix2", c1.Name);
         }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            _testContext.Dispose();
+        }
     }
 }

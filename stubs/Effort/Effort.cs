@@ -333,9 +333,9 @@ namespace Effort.Provider
                     var first = List(element.Argument).FirstOrDefault();
                     return first is Row single && single.Count == 1 ? single.Values.First() : first;
                 case DbFunctionExpression function when function.Function.FullName == "SqlServer.DATEPART" && "weekday".Equals(Eval(function.Arguments[0])):
-                    // SQL Server's weekday under DATEFIRST 1: Monday 1 ... Sunday 7.
+                    // SQL Server's default weekday (DATEFIRST 7): Sunday 1 ... Saturday 7.
                     var date = (DateTime?)Eval(function.Arguments[1]);
-                    return date == null ? null : (object)(((int)date.Value.DayOfWeek + 6) % 7 + 1);
+                    return date == null ? null : (object)((int)date.Value.DayOfWeek + 1);
                 default:
                     throw new NotSupportedException(expression.ExpressionKind + " is not supported by the in-memory database.");
             }
