@@ -34,14 +34,10 @@ namespace EffortTest
         [TestMethod]
         public void CatFailsToFetchOneWith8Lives()
         {
-            int total = _testContext.Cats.Count();
-
             // Add test data inline
-            var id = Guid.NewGuid();
-
             var felix = new Cat
             {
-                CatId = id,
+                CatId = Guid.NewGuid(),
                 Name = "Felix2",
                 Lives = 8
             };
